@@ -311,6 +311,7 @@ namespace EmailPlugin
             resources.ApplyResources(this.numericUpDown_TimeInterval, "numericUpDown_TimeInterval");
 
             this.numericUpDown_TimeInterval.Name = "numericUpDown_TimeInterval";
+            this.numericUpDown_TimeInterval.ValueChanged += new System.EventHandler(this.numericUpDown_TimeInterval_ValueChanged);
             this.numericUpDown_TimeInterval.Value = new decimal(new int[] {
             15,
             0,
@@ -451,6 +452,7 @@ namespace EmailPlugin
             this.MinimizeBox = false;
             this.Name = "EmailConfigurator";
             this.Load += new System.EventHandler(this.EmailConfigurator_Load);
+            this.Activated += new System.EventHandler(this.EmailConfigurator_Activated);
             this.pnlEmailSettings.ResumeLayout(false);
             this.pnlEmailSettings.PerformLayout();
             this.pnlSmtpSettings.ResumeLayout(false);

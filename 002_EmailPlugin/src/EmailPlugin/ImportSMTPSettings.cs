@@ -711,9 +711,10 @@ namespace EmailPlugin
                         // bool's text. Port 587 with SSL on gives "<server>,<from>,587,True".
                         ServerInfoRetrieve = comboBoxServerName.SelectedItem.ToString() + "," + txtBoxFromAddress.Text + "," + txtBoxPortNo.Text + "," + chkBoxSSL.Checked;
                   }
-                   // Disposing closes the form. ServerInfoRetrieve is backed by a plain field and
-                   // stays readable afterwards.
-                   Dispose();
+                   // Closing ends the dialog (disposing it from inside its own modal loop leaves
+                   // the owner disabled under Mono). ServerInfoRetrieve is backed by a plain field
+                   // and stays readable afterwards.
+                   Close();
             }
 
             /// <summary>
@@ -722,7 +723,7 @@ namespace EmailPlugin
             private void btnCancel_Click(object sender, EventArgs e)
             {
                   // Cancel leaves ServerInfoRetrieve at its initial empty string.
-                  this.Dispose();
+                  this.Close();
             }
 
             /// <summary>
