@@ -17,6 +17,14 @@ namespace ELUSBRT.Tests
 
         public EmailPluginTests()
         {
+            Reset();
+        }
+
+        /// <summary>
+        /// No settings stored, no mail client set up.
+        /// </summary>
+        public static void Reset()
+        {
             Registry.CurrentUser.DeleteSubKeyTree("SOFTWARE\\Lansano Electronics Ltd.", false);
             Registry.CurrentUser.DeleteSubKeyTree("Identities", false);
             Registry.CurrentUser.DeleteSubKeyTree("Software\\Microsoft\\Windows NT\\CurrentVersion\\Windows Messaging Subsystem", false);

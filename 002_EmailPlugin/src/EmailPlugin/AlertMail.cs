@@ -165,9 +165,8 @@ namespace EmailPlugin
                                     string lblDrvPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData);
                                     #region Tracelog
 
-                                    // File.Open with Append creates the file but not the folder.
-                                    // If the folder is missing, the throw reaches the catch below,
-                                    // fails again there, and ends in the outer catch.
+                                    // File.Open with Append creates the file but not the folder,
+                                    // which the plug-in creates when it loads.
                                     lblDrvPath = lblDrvPath + "\\EL-USB-RT\\Error.log";
                                     FileStream logFs1 = File.Open(lblDrvPath, FileMode.Append);
                                     StreamWriter log1 = new StreamWriter(logFs1);

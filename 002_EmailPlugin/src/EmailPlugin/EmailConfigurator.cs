@@ -691,8 +691,8 @@ namespace EmailPlugin
             }
             catch (Exception ex)
             {
-                // FileMode.Append creates Error.log when it is missing, but throws if the
-                // EL-USB-RT folder under local application data does not exist.
+                // FileMode.Append creates Error.log when it is missing; the plug-in creates the
+                // EL-USB-RT folder under local application data when it loads.
                 string LogPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
                 LogPath = LogPath + "\\EL-USB-RT\\Error.log";
                 FileStream fs = File.Open(LogPath, FileMode.Append);

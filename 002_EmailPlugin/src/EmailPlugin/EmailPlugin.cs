@@ -46,6 +46,8 @@ namespace EmailPlugin
             try
             {
                 r_Manager = new ResourceManager(Type.GetType("EmailPlugin.EmailPlugin"));
+                //The plugin's error logs go to EL-USB-RT\Error.log, whose folder the program does not create.
+                System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "EL-USB-RT"));
                 //Create the instance for AlertMail Class.
                 alertMail = new AlertMail();
 
