@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using ELUSBRTPluginManager;
 using Microsoft.Win32;
@@ -28,6 +29,13 @@ namespace ELUSBRT.Tests
             Registry.CurrentUser.DeleteSubKeyTree("SOFTWARE\\Lansano Electronics Ltd.", false);
             Registry.CurrentUser.DeleteSubKeyTree("Identities", false);
             Registry.CurrentUser.DeleteSubKeyTree("Software\\Microsoft\\Windows NT\\CurrentVersion\\Windows Messaging Subsystem", false);
+            // The plug-in remembers when it last mailed each kind of alarm for as long as the
+            // process runs; each test starts as a new process would.
+            foreach (FieldInfo field in new PluginManager().Plugins.Single().Instance.GetType().GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+            {
+                if (field.Name.StartsWith("lastEmail"))
+                    field.SetValue(null, null);
+            }
         }
 
         public static object Stored(string name)

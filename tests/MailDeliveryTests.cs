@@ -13,10 +13,6 @@ namespace ELUSBRT.Tests
     public class MailDeliveryTests : IDisposable
     {
         static readonly string ErrorLog = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "EL-USB-RT", "Error.log");
-        // The plug-in keeps the time of each kind of alarm mail for the whole process, so each
-        // test raises its alarms a day after the last test's.
-        static DateTime s_AlarmDay = DateTime.Now;
-
         readonly SmtpSink m_Sink = new SmtpSink();
         readonly DateTime m_AlarmTime;
 
@@ -24,8 +20,7 @@ namespace ELUSBRT.Tests
         {
             EmailPluginTests.Reset();
             File.Delete(ErrorLog);
-            s_AlarmDay = s_AlarmDay.AddDays(1);
-            m_AlarmTime = s_AlarmDay;
+            m_AlarmTime = DateTime.Now;
             EmailPluginTests.Store("Message", "Freezer 2");
         }
 
