@@ -1146,7 +1146,7 @@ namespace ELUSBRT
 					}
 					else
 					{
-						decimal dbTempInF = (((objGraphPage.HighTemperatureAlarmValue - 32) * (1))/1);
+						decimal dbTempInF = (((objGraphPage.HighTemperatureAlarmValue - 32) * (5))/9);
 						strData +=  dbTempInF.ToString("00.0") + ",";
 					}
 				}
@@ -1162,7 +1162,7 @@ namespace ELUSBRT
 					}
 					else
 					{
-						decimal dbTempInF = (((objGraphPage.LowTemperatureAlarmValue - 32) * (1))/1);
+						decimal dbTempInF = (((objGraphPage.LowTemperatureAlarmValue - 32) * (5))/9);
 						strData +=  dbTempInF.ToString("00.0") + ",";
 					}
 				}

@@ -1048,7 +1048,7 @@ namespace ELUSBRT
             try
             {
                 string strActualDataFileLocation = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
-                strActualDataFileLocation += "\\VELVIVO";
+                strActualDataFileLocation += "\\OM-EL-USB-RT";
 
                 if (!Directory.Exists(strActualDataFileLocation))
                 {
@@ -1176,7 +1176,7 @@ namespace ELUSBRT
             string strValue;
 
             RegistryKey masterKey = Registry.CurrentUser;
-            string strSubKey = "Software\\Lansano Electronics Ltd.\\VELVIVO\\Saved Files";
+            string strSubKey = "Software\\Lansano Electronics Ltd.\\OM-EL-USB-RT\\Saved Files";
 
             RegistryKey savedFilesKey = masterKey.OpenSubKey(strSubKey,true);
 
@@ -1440,7 +1440,7 @@ namespace ELUSBRT
                         string strLocalCopyPath;
 
                         string strPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-                        strLocalCopyPath = strPath + "\\VELVIVO\\SessionGraphData.txt";
+                        strLocalCopyPath = strPath + "\\OM-EL-USB-RT\\SessionGraphData.txt";
 
                         // The event is reset only for the duration of the copy. If File.Copy
                         // throws, the catch below skips Set and the event stays reset.
