@@ -936,7 +936,7 @@ namespace ELUSBRT
                         // The decimal is stored as REG_SZ text. InitializeSettingsFromRegistry
                         // reads it back with Convert.ToDecimal, so both sides use the current
                         // culture's number format.
-                        settingKey.SetValue("HighTempAlarm",(decimal)numericUpDownHighTemp.Value, RegistryValueKind.String);
+                        settingKey.SetValue("HighTempAlarm",numericUpDownHighTemp.Value.ToString(), RegistryValueKind.String);
                     }
                     else
                     {
@@ -962,7 +962,7 @@ namespace ELUSBRT
                             return;
                         }
 
-                        settingKey.SetValue("LowTempAlarm", (decimal)numericUpDownLowTemp.Value, RegistryValueKind.String);
+                        settingKey.SetValue("LowTempAlarm", numericUpDownLowTemp.Value.ToString(), RegistryValueKind.String);
                     }
                     else
                     {
@@ -974,7 +974,7 @@ namespace ELUSBRT
                     if (checkBoxHighHumid.Checked == true)
                     {
                         m_dHighRHAlarm = numericUpDownHighHumid.Value;
-                        settingKey.SetValue("HighHumidityAlarm", (decimal)numericUpDownHighHumid.Value, RegistryValueKind.String);
+                        settingKey.SetValue("HighHumidityAlarm", numericUpDownHighHumid.Value.ToString(), RegistryValueKind.String);
                     }
                     else
                     {
@@ -995,7 +995,7 @@ namespace ELUSBRT
                             return;
                         }
 
-                        settingKey.SetValue("LowHumidityAlarm", (decimal)numericUpDownLowHumid.Value, RegistryValueKind.String);
+                        settingKey.SetValue("LowHumidityAlarm", numericUpDownLowHumid.Value.ToString(), RegistryValueKind.String);
                     }
                     else
                     {
