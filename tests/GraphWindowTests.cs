@@ -20,14 +20,9 @@ namespace ELUSBRT.Tests
             Reset();
         }
 
-        static T Find<T>(Control window, string name) where T : Control
-        {
-            return Dialogs.Find<T>(window, name);
-        }
-
         static string SessionStart(GraphContainer window)
         {
-            return Find<Label>(window.sessionGraphControl, "lblStartTime").Text;
+            return Dialogs.Find<Label>(window.sessionGraphControl, "lblStartTime").Text;
         }
 
         [Fact]
@@ -37,21 +32,21 @@ namespace ELUSBRT.Tests
             {
                 Click(tray, "settingsItem");
                 GraphContainer window = Graph(tray);
-                Find<CheckBox>(window, "checkBoxHighTemp").Checked = true;
-                Find<NumericUpDown>(window, "numericUpDownHighTemp").Value = 30;
-                Find<CheckBox>(window, "checkBoxLowTemp").Checked = true;
-                Find<NumericUpDown>(window, "numericUpDownLowTemp").Value = 35;
+                Dialogs.Find<CheckBox>(window, "checkBoxHighTemp").Checked = true;
+                Dialogs.Find<NumericUpDown>(window, "numericUpDownHighTemp").Value = 30;
+                Dialogs.Find<CheckBox>(window, "checkBoxLowTemp").Checked = true;
+                Dialogs.Find<NumericUpDown>(window, "numericUpDownLowTemp").Value = 35;
                 Dialogs.Answer(() => Dialogs.Click(window, "buttonSaveSettings"), "MessageBoxForm", (Action<Form>)(box =>
                 {
                     Assert.Equal("Alarm value for Low Temperature can not be higher than High Temperature Alarm value", Field<string>(box, "msgbox_text"));
                     box.Close();
                 }));
 
-                Find<RadioButton>(window, "radioButtonFahrenheit").Checked = true;
-                Assert.Equal(86, Find<NumericUpDown>(window, "numericUpDownHighTemp").Value);
-                Find<NumericUpDown>(window, "numericUpDownLowTemp").Value = 50;
-                Find<CheckBox>(window, "checkBoxMuteAlarm").Checked = true;
-                Find<CheckBox>(window, "checkBoxNoBackup").Checked = true;
+                Dialogs.Find<RadioButton>(window, "radioButtonFahrenheit").Checked = true;
+                Assert.Equal(86, Dialogs.Find<NumericUpDown>(window, "numericUpDownHighTemp").Value);
+                Dialogs.Find<NumericUpDown>(window, "numericUpDownLowTemp").Value = 50;
+                Dialogs.Find<CheckBox>(window, "checkBoxMuteAlarm").Checked = true;
+                Dialogs.Find<CheckBox>(window, "checkBoxNoBackup").Checked = true;
                 Dialogs.Click(window, "buttonSaveSettings");
                 Assert.False(window.IsCelcius);
                 Assert.True(window.MuteAlarm);
@@ -67,10 +62,10 @@ namespace ELUSBRT.Tests
 
             using (GraphContainer again = new GraphContainer())
             {
-                Assert.True(Find<RadioButton>(again, "radioButtonFahrenheit").Checked);
+                Assert.True(Dialogs.Find<RadioButton>(again, "radioButtonFahrenheit").Checked);
                 Assert.Equal(86, again.HighTemperatureAlarmValue);
-                Assert.Equal(50, Find<NumericUpDown>(again, "numericUpDownLowTemp").Value);
-                Assert.True(Find<CheckBox>(again, "checkBoxMuteAlarm").Checked);
+                Assert.Equal(50, Dialogs.Find<NumericUpDown>(again, "numericUpDownLowTemp").Value);
+                Assert.True(Dialogs.Find<CheckBox>(again, "checkBoxMuteAlarm").Checked);
                 Assert.True(again.NoBackup);
             }
         }
@@ -88,7 +83,7 @@ namespace ELUSBRT.Tests
                 Assert.Same(window.tabPageRealTime, window.tabControlSettings.SelectedTab);
                 Assert.True(window.rollingGraphControl1.Visible && window.barGraphControl1.Visible);
                 Assert.False(window.sessionGraphControl.Visible);
-                WaitUntil(() => Find<Label>(window.barGraphControl1, "lbltemprature").Text == "23.5°C", "the reading on the bar graph");
+                WaitUntil(() => Dialogs.Find<Label>(window.barGraphControl1, "lbltemprature").Text == "23.5°C", "the reading on the bar graph");
                 window.NoBackup = true;
                 Click(tray, "exitItem");
             });
@@ -120,7 +115,7 @@ namespace ELUSBRT.Tests
                 Assert.Equal("Clear Alarms", window.buttonShowAlarms.Text);
 
                 // Drag across the plot, then Zoom Out.
-                Control plot = Find<Panel>(window.sessionGraphControl, "ChartPanel");
+                Control plot = Dialogs.Find<Panel>(window.sessionGraphControl, "ChartPanel");
                 foreach (string step in new[] { "OnMouseDown", "OnMouseUp" })
                     typeof(Control).GetMethod(step, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(plot,
                         new object[] { new MouseEventArgs(MouseButtons.Left, 1, step == "OnMouseDown" ? 10 : plot.Width - 10, 20, 0) });
@@ -158,8 +153,8 @@ namespace ELUSBRT.Tests
                 window.tabControlSettings.SelectedTab = window.tabPageSavedData;
                 // Under Xvfb no window manager activates the window: the test does it.
                 typeof(Form).GetMethod("OnActivated", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(window, new object[] { EventArgs.Empty });
-                WaitUntil(() => Find<ListBox>(window, "listBoxSavedData").Items.Contains(saved), "the saved file in the list");
-                Find<ListBox>(window, "listBoxSavedData").SelectedItem = saved;
+                WaitUntil(() => Dialogs.Find<ListBox>(window, "listBoxSavedData").Items.Contains(saved), "the saved file in the list");
+                Dialogs.Find<ListBox>(window, "listBoxSavedData").SelectedItem = saved;
                 Dialogs.Click(window, "buttonPlotGraph");
                 Assert.True(window.sessionGraphControl.Visible);
                 Assert.Equal(saved, window.m_strSelectedFileName);

@@ -41,6 +41,23 @@ namespace ELUSBRT.Tests
             pm.AlarmNotification(null, e);
         }
 
+        /// <summary>
+        /// Test Email in the settings dialog, after fill; the message it shows, then Cancel.
+        /// </summary>
+        static void TestEmail(Action<Form> fill, string message)
+        {
+            EmailPluginTests.ConfigureAlarm("EmailConfigurator", (Action<Form>)(form =>
+            {
+                fill(form);
+                Dialogs.Answer(() => Dialogs.Click(form, "buttonTestEmail"), "CustomMessageBox", (Action<Form>)(box =>
+                {
+                    Assert.Equal(message, Dialogs.Message(box));
+                    box.Close();
+                }));
+                Dialogs.Click(form, "CancelButton");
+            }));
+        }
+
         [Fact]
         public void HighTemperatureAndHumidityGoOutInOneAlarmMail()
         {
@@ -85,15 +102,7 @@ namespace ELUSBRT.Tests
             EmailPluginTests.Store("Wizard", "1");
             EmailPluginTests.Store("IsInternalSmtp", "1");
             EmailPluginTests.Store("EmailId", "ops@example.test,ghost@nomx.test");
-            EmailPluginTests.ConfigureAlarm("EmailConfigurator", (Action<Form>)(form =>
-            {
-                Dialogs.Answer(() => Dialogs.Click(form, "buttonTestEmail"), "CustomMessageBox", (Action<Form>)(box =>
-                {
-                    Assert.Equal("Error in sending test mail.View error.log file for details.", Dialogs.Message(box));
-                    box.Close();
-                }));
-                Dialogs.Click(form, "CancelButton");
-            }));
+            TestEmail(form => { }, "Error in sending test mail.View error.log file for details.");
 
             string mail = Assert.Single(m_Sink.Messages);
             Assert.StartsWith("<ops@example.test>", mail);
@@ -110,17 +119,11 @@ namespace ELUSBRT.Tests
             EmailPluginTests.Store("EmailId", "ops@example.test");
             EmailPluginTests.Store("ServerPort", new[] { "localhost", "25", "0" });
             EmailPluginTests.Store("From", "alerts@example.test");
-            EmailPluginTests.ConfigureAlarm("EmailConfigurator", (Action<Form>)(form =>
+            TestEmail(form =>
             {
                 Dialogs.Find<TextBox>(form, "textBox_userName").Text = "alice";
                 Dialogs.Find<TextBox>(form, "textBoxPassword").Text = "s3cret";
-                Dialogs.Answer(() => Dialogs.Click(form, "buttonTestEmail"), "CustomMessageBox", (Action<Form>)(box =>
-                {
-                    Assert.Equal("Error in sending test mail.", Dialogs.Message(box));
-                    box.Close();
-                }));
-                Dialogs.Click(form, "CancelButton");
-            }));
+            }, "Error in sending test mail.");
 
             Assert.Empty(m_Sink.Messages);
             Assert.Contains("Error in sending test mail: SendEmail: the component is not unlocked", File.ReadAllText(ErrorLog));
