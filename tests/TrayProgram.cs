@@ -159,9 +159,20 @@ namespace ELUSBRT.Tests
                 return reader.ReadToEnd().Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Skip(1).ToList();
         }
 
+        /// <summary>
+        /// The current session's rows; none while there is no current session file (the program may
+        /// delete it between a check and the read).
+        /// </summary>
         public static List<string> Rows()
         {
-            return File.Exists(Current) ? Rows(Current) : new List<string>();
+            try
+            {
+                return Rows(Current);
+            }
+            catch (IOException ex) when (ex is FileNotFoundException || ex is DirectoryNotFoundException)
+            {
+                return new List<string>();
+            }
         }
     }
 }
