@@ -125,6 +125,14 @@ namespace ELUSBRT.Tests
 
                 window.buttonToggleView.PerformClick();
                 Assert.True(window.rollingGraphControl1.Visible);
+
+                // Another program holds the local copy: the copy fails, and monitoring still goes on.
+                using (File.Open(Path.Combine(AppData, "SessionGraphData.txt"), FileMode.Open, FileAccess.Read, FileShare.None))
+                {
+                    window.buttonToggleView.PerformClick();
+                    AddReading("22.0,50");
+                    WaitUntil(() => Dialogs.Find<Label>(window.barGraphControl1, "lbltemprature").Text == "22°C", "a reading after the failed copy");
+                }
                 window.NoBackup = true;
                 Click(tray, "exitItem");
             });

@@ -1442,11 +1442,17 @@ namespace ELUSBRT
                         string strPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
                         strLocalCopyPath = strPath + "\\OM-EL-USB-RT\\SessionGraphData.txt";
 
-                        // The event is reset only for the duration of the copy. If File.Copy
-                        // throws, the catch below skips Set and the event stays reset.
+                        // The event is reset only for the duration of the copy, and set again
+                        // even when File.Copy throws, so the reading thread never waits forever.
                         m_EvtFileLock.Reset();
-                        File.Copy(m_strCurrentFileName, strLocalCopyPath, true);
-                        m_EvtFileLock.Set();
+                        try
+                        {
+                            File.Copy(m_strCurrentFileName, strLocalCopyPath, true);
+                        }
+                        finally
+                        {
+                            m_EvtFileLock.Set();
+                        }
 
                         sessionGraphControl.ShowSessionGraph(strLocalCopyPath, m_bIsCelcius);
 
