@@ -1051,7 +1051,7 @@ namespace ELUSBRT
 					}
 					else
 					{
-						decimal dbTempInF = (((objGraphPage.HighTemperatureAlarmValue - 32) * (1))/1);
+						decimal dbTempInF = (((objGraphPage.HighTemperatureAlarmValue - 32) * (5))/9);
 						strData +=  dbTempInF.ToString("00.0") + ",";
 					}
 				}
@@ -1067,7 +1067,7 @@ namespace ELUSBRT
 					}
 					else
 					{
-						decimal dbTempInF = (((objGraphPage.LowTemperatureAlarmValue - 32) * (1))/1);
+						decimal dbTempInF = (((objGraphPage.LowTemperatureAlarmValue - 32) * (5))/9);
 						strData +=  dbTempInF.ToString("00.0") + ",";
 					}
 				}
