@@ -138,13 +138,18 @@ namespace ELUSBRT
 				if (m.Msg == WM_QUERYENDSESSION)
 				{	
 					m.Result = (IntPtr)1;
+					if(ProcessThread != null)
+					{
+						ProcessThread.Abort();
+						ProcessThread.Join();
+					}
 					if(objGraphPage != null && !m_bDeviceRemoved)
 					{
-						m_nSerialNo++;
+						if(m_bSerialNoModified)
+							m_nSerialNo++;
+						m_bSerialNoModified = false;
 						WriteCurrentData(0);	
 					}
-					if(ProcessThread != null)
-						ProcessThread.Abort();
 					
 					if(fileCurrentData != null)
 						fileCurrentData.Close();
@@ -232,6 +237,7 @@ namespace ELUSBRT
                 if (rkSubkey!=null)
                 {
                    strFrameworkType = (System.Int32)rkSubkey.GetValue(strValue);
+                   rkSubkey.Close();
                    if ( strFrameworkType == 1)
                    {
                        return 2;
@@ -246,6 +252,7 @@ namespace ELUSBRT
                 if (rkSubkey != null)
                 {
                     strFrameworkType = (System.Int32)rkSubkey.GetValue(strValue);
+                    rkSubkey.Close();
                     if (strFrameworkType == 1)
                     {
                         return 3;
@@ -319,17 +326,22 @@ namespace ELUSBRT
 			try
 			{			
 				if(ProcessThread != null)
+				{
 					ProcessThread.Abort();
+					ProcessThread.Join();
+				}
 
-				// Reading is stopped only after the thread is aborted, so no read is left in
+				// Reading is stopped only after the thread has ended, so no read is left in
 				// progress against a stopped device.
 				USBComponent.StopReadingFromDevice();
 
 				if(objGraphPage != null)
 				{
-					// One final row is written before the files close. m_nSerialNo is reset to 0
-					// just after.
-					m_nSerialNo++;
+					// One final row is written before the files close. The number taken back
+					// by a rewritten row is restored first. m_nSerialNo is reset to 0 just after.
+					if(m_bSerialNoModified)
+						m_nSerialNo++;
+					m_bSerialNoModified = false;
 					WriteCurrentData(0);
 				}
 				if(fileCurrentData != null)
@@ -408,9 +420,8 @@ namespace ELUSBRT
 				savefiledialog.Filter = "ELUSBRT Download Files (*.txt)|*.txt";
 				savefiledialog.FilterIndex = 1;
 				savefiledialog.RestoreDirectory = true;
-				// The default name holds no path. If the dialog is cancelled, no backslash is
-				// found, so an empty "Saved Directory" is stored. StartNewSession then falls back
-				// to the Documents folder.
+				// The default name holds no path. If the dialog is cancelled, nothing is copied
+				// and the stored "Saved Directory" stays as it was.
 				savefiledialog.FileName = "OM-EL-USB-RT_" + DateTime.Now.ToString("yyyy MMMM dd_HH mm ss") + ".txt";
 
 				if(savefiledialog.ShowDialog() == DialogResult.OK)
@@ -419,6 +430,10 @@ namespace ELUSBRT
 					// dialog.
 					File.Copy(m_strDataFileName,savefiledialog.FileName,true);
 					WriteInRegisty(savefiledialog.FileName);
+				}
+				else
+				{
+					return;
 				}
 
 				//store saved directory in registry
@@ -589,14 +604,19 @@ namespace ELUSBRT
 		{
 			try
 			{
-				if(objGraphPage != null && !m_bDeviceRemoved)
+				if(ProcessThread != null)
 				{
-					m_nSerialNo++;
-					WriteCurrentData(0);	
+					ProcessThread.Abort();
+					ProcessThread.Join();
 				}
 
-				if(ProcessThread != null)
-					ProcessThread.Abort();
+				if(objGraphPage != null && !m_bDeviceRemoved)
+				{
+					if(m_bSerialNoModified)
+						m_nSerialNo++;
+					m_bSerialNoModified = false;
+					WriteCurrentData(0);	
+				}
 
 				if(fileCurrentData != null)
 					fileCurrentData.Close();
@@ -771,8 +791,12 @@ namespace ELUSBRT
 						// WriteCurrentData adds 1 to the serial number and this line takes it
 						// back, so the row keeps its number.
 						WriteCurrentData(m_lOverWriteCurrentDataOffset);
-						m_nSerialNo -- ;
-						m_bSerialNoModified = true;
+						// Row 31999 starts a new session, whose row 1 keeps its number.
+						if(m_nSerialNo != 1)
+						{
+							m_nSerialNo -- ;
+							m_bSerialNoModified = true;
+						}
 					}
 					else
 					{
@@ -868,6 +892,7 @@ namespace ELUSBRT
 				fileCurrentData.Flush();
 
 				m_nSerialNo = 0;
+				m_bSerialNoModified = false;
 				WriteCurrentData(0);
 				m_lOverWriteCurrentDataOffset = fileStreamCurrentData.Position;
 				m_dbPreviousTemperature = m_dbTemperature;
@@ -904,6 +929,7 @@ namespace ELUSBRT
 					// The serial number is set to 0 so the next WriteDataToFile call takes its
 					// first-row path and records fresh offsets in the new file.
 					m_nSerialNo = 0;
+					m_bSerialNoModified = false;
 				}
 			}
 			catch(Exception ex)
@@ -1248,15 +1274,20 @@ namespace ELUSBRT
 		{
 			try
 			{
-				// The thread is aborted before the final row is written and the file is closed, so
-				// the thread and this handler do not write to the stream at the same time.
+				// The thread is aborted, and has ended, before the final row is written and the file
+				// is closed, so the thread and this handler do not write to the stream at the same time.
 				if(ProcessThread != null)
+				{
 					ProcessThread.Abort();
+					ProcessThread.Join();
+				}
 				if(objGraphPage != null)
 				{
                     objGraphPage.PM.DeviceDisconnected();
 					objGraphPage.DeviceConnected = false;
-					m_nSerialNo ++;
+					if(m_bSerialNoModified)
+						m_nSerialNo ++;
+					m_bSerialNoModified = false;
 					WriteCurrentData(0);
 				}
 				if(fileCurrentData != null)
