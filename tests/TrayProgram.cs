@@ -61,6 +61,16 @@ namespace ELUSBRT.Tests
                 }
             };
             timer.Start();
+            // The program's exit handler shows a message box once the tray form has closed.
+            System.Windows.Forms.Timer exitBox = new System.Windows.Forms.Timer();
+            exitBox.Interval = 100;
+            exitBox.Tick += delegate
+            {
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm"
+                    && Field<string>(f, "msgbox_text") == "Application_ApplicationExit").ToList())
+                    box.Close();
+            };
+            exitBox.Start();
             try
             {
                 Main();
@@ -68,6 +78,7 @@ namespace ELUSBRT.Tests
             finally
             {
                 timer.Dispose();
+                exitBox.Dispose();
                 // The process would end here: the single-instance mutex and the exit handler go.
                 Mutex mutex = (Mutex)Program.GetField("singleInstance", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
                 if (mutex != null)

@@ -36,6 +36,7 @@ namespace ELUSBRT
                 System.Reflection.ConstructorInfo cons = typeof(ELUSBRT).GetConstructor(System.Type.EmptyTypes);
                 var form = (Form) cons.Invoke(null);
 
+                Application.ApplicationExit += new EventHandler(Application_ApplicationExit);
                 Application.Run(form);
             }
             else
@@ -43,8 +44,6 @@ namespace ELUSBRT
                 //show the existing instance
                 WindowsHelper.ActivateWindow("OM-EL-USB-RT");
             }
-
-            Application.ApplicationExit += new EventHandler(Application_ApplicationExit);
         }
 
         /// <summary>
