@@ -947,21 +947,22 @@ namespace ELUSBRT
                     //Alarm for Low Temperature
                     if (checkBoxLowTemp.Checked == true)
                     {
-                        m_dLowTemperatureAlarm = numericUpDownLowTemp.Value;
-
                         // The comparison uses the high value set just above. When the high alarm
                         // is off, that value is 300, so any low value passes.
-                        if (m_dLowTemperatureAlarm > m_dHighTemperatureAlarm)
+                        if (numericUpDownLowTemp.Value > m_dHighTemperatureAlarm)
                         {
                             MessageBox.Show("Alarm value for Low Temperature can not be higher than High Temperature Alarm value", "VELVIVO");
 
-                            numericUpDownLowTemp.Value = Convert.ToDecimal(0);
+                            // 0 is below the Fahrenheit range (14..140), where the box takes its minimum.
+                            numericUpDownLowTemp.Value = Math.Max(Convert.ToDecimal(0), numericUpDownLowTemp.Minimum);
+                            settingKey.Close();
                             // The early return leaves the values written before it, such as the
-                            // unit and the high alarm, already saved in the registry. The view
-                            // then stays on the Settings tab.
+                            // unit and the high alarm, already saved in the registry, and the low
+                            // alarm in use as it was. The view then stays on the Settings tab.
                             return;
                         }
 
+                        m_dLowTemperatureAlarm = numericUpDownLowTemp.Value;
                         settingKey.SetValue("LowTempAlarm", numericUpDownLowTemp.Value.ToString(), RegistryValueKind.String);
                     }
                     else
@@ -985,16 +986,16 @@ namespace ELUSBRT
                     //Alarm value for Low Relative Humidity
                     if (checkBoxLowHumid.Checked == true)
                     {
-                        m_dLowRHAlarm = numericUpDownLowHumid.Value;
-
-                        if (m_dLowRHAlarm > m_dHighRHAlarm)
+                        if (numericUpDownLowHumid.Value > m_dHighRHAlarm)
                         {
                             MessageBox.Show("Alarm value for Low Humidity can not be higher than High Humidity Alarm value", "VELVIVO");
 
                             numericUpDownLowHumid.Value = Convert.ToDecimal(0);
+                            settingKey.Close();
                             return;
                         }
 
+                        m_dLowRHAlarm = numericUpDownLowHumid.Value;
                         settingKey.SetValue("LowHumidityAlarm", numericUpDownLowHumid.Value.ToString(), RegistryValueKind.String);
                     }
                     else
@@ -1231,7 +1232,7 @@ namespace ELUSBRT
                     object val = settingsRegKey.GetValue("TempUnit");
                     if (val != null)
                     {
-                        if (val.Equals("Celcius"))
+                        if (val.Equals("Celsius"))
                         {
                             radioButtonCelcius.Checked = true;
                             m_bIsCelcius = true;
@@ -1283,7 +1284,7 @@ namespace ELUSBRT
                     val = settingsRegKey.GetValue("HighHumidityAlarm");
                     if (val == null)
                     {
-                        checkBoxLowHumid.Checked = false;
+                        checkBoxHighHumid.Checked = false;
                         m_dHighRHAlarm = Convert.ToDecimal(200);
                     }
                     else
@@ -1357,7 +1358,7 @@ namespace ELUSBRT
                             m_bNoBackup = false;
                         }
                     }
-                    masterKey.Close();
+                    settingsRegKey.Close();
 
 # endregion
                 }
