@@ -29,15 +29,20 @@ namespace ELUSBRT.Tests
             m_Sink.Dispose();
         }
 
-        static void Alarm(PluginManager pm, DateTime time, ELUSBDataType temperature, ELUSBDataType humidity)
+        static void Alarm(PluginManager pm, DateTime time, ELUSBDataType temperature, ELUSBDataType humidity,
+            ELUSBDataType dewPoint = ELUSBDataType.None, ELUSBDataType dewThreshold = ELUSBDataType.None)
         {
             ELUSBNotificationEventArgs e = new ELUSBNotificationEventArgs();
             e.Temperature = 31.5f;
             e.RH = 85;
+            e.DewPoint = 28.5f;
+            e.DewThresholdValue = 28;
             e.IsCelcius = true;
             e.MeasurementDateTime = time;
             e.TemperatureType = temperature;
             e.RHType = humidity;
+            e.DewPointType = dewPoint;
+            e.DewPointThresholdType = dewThreshold;
             pm.AlarmNotification(null, e);
         }
 
@@ -59,17 +64,23 @@ namespace ELUSBRT.Tests
         }
 
         [Fact]
-        public void HighTemperatureAndHumidityGoOutInOneAlarmMail()
+        public void HighTemperatureHumidityAndDewPointGoOutInOneAlarmMail()
         {
             EmailPluginTests.Store("EmailId", "ops@example.test");
-            Alarm(new PluginManager(), m_AlarmTime, ELUSBDataType.DataType_HighAlarm, ELUSBDataType.DataType_HighAlarm);
+            Alarm(new PluginManager(), m_AlarmTime, ELUSBDataType.DataType_HighAlarm, ELUSBDataType.DataType_HighAlarm,
+                ELUSBDataType.High, ELUSBDataType.Threshold);
 
             string mail = Assert.Single(m_Sink.WaitFor(1));
             Assert.StartsWith("<ops@example.test>", mail);
             Assert.Contains("Subject: TempElertUSB Alert", mail);
-            Assert.Contains("Temperature reached 31.5 Celsius", mail);
-            Assert.Contains("Humidity reached 85 %RH", mail);
-            Assert.Contains("Freezer 2", mail);
+            // The ° of the dew point texts makes the body base64.
+            string body = mail.Substring(mail.IndexOf("\n\n", mail.IndexOf("Content-Transfer-Encoding: base64")));
+            string text = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(body.Replace("\n", "")));
+            Assert.Contains("Temperature reached 31.5 Celsius", text);
+            Assert.Contains("Humidity reached 85 %RH", text);
+            Assert.Contains("DewPoint reached 28.5 Celsius", text);
+            Assert.Contains("Dew Point 28°C threshold reached", text);
+            Assert.Contains("Freezer 2", text);
         }
 
         [Fact]

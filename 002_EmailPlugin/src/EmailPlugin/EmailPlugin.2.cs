@@ -51,11 +51,11 @@ namespace EmailPlugin
                     // out.
                     return Duration;
                 }
-                // Takes the current time as local and the last send time as stored, and truncates
+                // Takes both times as they are, from the same clock, and truncates
                 // to whole minutes, so 14 minutes 59 seconds gives 14. A stored time that cannot
                 // be converted gives 0, which holds off the alert until the interval is at most 0,
                 // and GetSettings never lets that happen.
-                TimeSpan Tsp = currentTime.ToLocalTime().Subtract(Convert.ToDateTime(lastMailTime));
+                TimeSpan Tsp = currentTime.Subtract(Convert.ToDateTime(lastMailTime));
 
                 int val = (int)Tsp.TotalMinutes;
                 return val;

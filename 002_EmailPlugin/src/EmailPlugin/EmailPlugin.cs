@@ -82,7 +82,7 @@ namespace EmailPlugin
                 {
                     return Duration;
                 }
-                TimeSpan MinDateStemp = currentTime.ToLocalTime().Subtract(Convert.ToDateTime(lastMailTime));
+                TimeSpan MinDateStemp = currentTime.Subtract(Convert.ToDateTime(lastMailTime));
                 int timeSpan = (MinDateStemp.Days * 24 * 60) + (MinDateStemp.Hours * 60) + MinDateStemp.Minutes;
                 return timeSpan;
             }
@@ -187,7 +187,7 @@ namespace EmailPlugin
                         if (Duration <= calculateTimeSpan(lastEmailHighDew, e.MeasurementDateTime))
                         {
                             isEnoughTimeElapsed = true;
-                            strMessage = string.Format("DewPoint reached {0} {1} at {2} {3}", dispDew, notificationFlag,
+                            strMessage = strMessage + string.Format("DewPoint reached {0} {1} at {2} {3}", dispDew, notificationFlag,
                             DateTime.Now.ToString(), Environment.NewLine);
                             lastEmailHighDew = e.MeasurementDateTime;
                             registry.SetRegistryValue(@"SOFTWARE\Lansano Electronics Ltd.\EL-USB-RT\Plugin Setting\" + "{525FE74B-5172-4788-ADAA-EEE8FFD8A30D}", "HighDewSendTime", lastEmailHighDew);
@@ -197,7 +197,7 @@ namespace EmailPlugin
                         if (Duration <= calculateTimeSpan(lastEmailLowDew, e.MeasurementDateTime))
                         {
                             isEnoughTimeElapsed = true;
-                            strMessage = string.Format("DewPoint reached {0} {1} at {2} {3}", dispDew, notificationFlag,
+                            strMessage = strMessage + string.Format("DewPoint reached {0} {1} at {2} {3}", dispDew, notificationFlag,
                             DateTime.Now.ToString(), Environment.NewLine);
                             lastEmailLowDew = e.MeasurementDateTime;
                             registry.SetRegistryValue(@"SOFTWARE\Lansano Electronics Ltd.\EL-USB-RT\Plugin Setting\" + "{525FE74B-5172-4788-ADAA-EEE8FFD8A30D}", "LowDewSendTime", lastEmailLowDew);
@@ -221,14 +221,14 @@ namespace EmailPlugin
                             isEnoughTimeElapsed = true;
                             if (e.IsCelcius)
                             {
-                                strMessage = string.Format("Dew Point {0}°C threshold reached at {1}, current temperature {2}°C, dew point {3}°C {4}", e.DewThresholdValue,
+                                strMessage = strMessage + string.Format("Dew Point {0}°C threshold reached at {1}, current temperature {2}°C, dew point {3}°C {4}", e.DewThresholdValue,
                                 DateTime.Now.ToString(), dispTemp, dispDew, Environment.NewLine);
 
                             }
                             else
                             {
 
-                                strMessage = string.Format("Dew Point {0}°F threshold reached at {1}, current temperature {2}°F, dew point {3}°F {4}", e.DewThresholdValue,
+                                strMessage = strMessage + string.Format("Dew Point {0}°F threshold reached at {1}, current temperature {2}°F, dew point {3}°F {4}", e.DewThresholdValue,
                                 DateTime.Now.ToString(), dispTemp, dispDew, Environment.NewLine);
                             }
                             lastEmailThresholdDew = e.MeasurementDateTime;
@@ -277,6 +277,7 @@ namespace EmailPlugin
                 object lastMailTime3 = registry.GetRegistryValue(@"SOFTWARE\Lansano Electronics Ltd.\EL-USB-RT\Plugin Setting\" + "{525FE74B-5172-4788-ADAA-EEE8FFD8A30D}", "LowRHSendTime");
                 object lastMailTime4 = registry.GetRegistryValue(@"SOFTWARE\Lansano Electronics Ltd.\EL-USB-RT\Plugin Setting\" + "{525FE74B-5172-4788-ADAA-EEE8FFD8A30D}", "HighDewSendTime");
                 object lastMailTime5 = registry.GetRegistryValue(@"SOFTWARE\Lansano Electronics Ltd.\EL-USB-RT\Plugin Setting\" + "{525FE74B-5172-4788-ADAA-EEE8FFD8A30D}", "LowDewSendTime");
+                object lastMailTime6 = registry.GetRegistryValue(@"SOFTWARE\Lansano Electronics Ltd.\EL-USB-RT\Plugin Setting\" + "{525FE74B-5172-4788-ADAA-EEE8FFD8A30D}", "ThresholdDewSendTime");
 
                 if (lastMailTime != null)
                 {
@@ -301,6 +302,10 @@ namespace EmailPlugin
                 if (lastMailTime5 != null)
                 {
                     lastEmailLowDew = Convert.ToDateTime(lastMailTime5);
+                }
+                if (lastMailTime6 != null)
+                {
+                    lastEmailThresholdDew = Convert.ToDateTime(lastMailTime6);
                 }
 
                 object obj = registry.GetRegistryValue(@"SOFTWARE\Lansano Electronics Ltd.\EL-USB-RT\Plugin Setting\" + "{525FE74B-5172-4788-ADAA-EEE8FFD8A30D}", "TimeInterval");
