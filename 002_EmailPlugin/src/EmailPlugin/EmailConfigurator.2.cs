@@ -76,7 +76,7 @@ namespace EmailPlugin
         }
 
         /// <summary>
-        /// Becomes true once a test mail has been tried. After that, Activated stops reloading
+        /// Becomes true after the first activation or once a test mail has been tried. After that, Activated stops reloading
         /// recipients from the registry, so later activations leave the list as the user left it.
         /// </summary>
         bool m_bTestEmail;
@@ -116,11 +116,12 @@ namespace EmailPlugin
 
             try
             {
-                // The enable flag is written before any check, so it is stored even when the save
-                // stops at a check below.
+                // The enable flag is written before the server checks, so it is stored even when the
+                // save stops at one of them, but not when alerts are enabled with no recipient.
                 string CalculatedValues = chkBoxSendEmail.Checked ? "1" : "0";
                 object CalculatedValues2 = CalculatedValues;
-                objRegistry.SetRegistryValue(PLUGIN_REGISTRY_KEY, "Enable Email", CalculatedValues2);
+                if (!chkBoxSendEmail.Checked || listBox_MailId.Items.Count > 0)
+                    objRegistry.SetRegistryValue(PLUGIN_REGISTRY_KEY, "Enable Email", CalculatedValues2);
                 if (chkBoxSendEmail.Checked)
                 {
                     // With alerts enabled, at least one recipient is required. The window stays
@@ -418,8 +419,9 @@ namespace EmailPlugin
             RegistrySettings objRegistry = null;
             try
             {
-                // Reloading is skipped once a test mail has been tried. The Contains check below
-                // only adds stored addresses that are missing from the list.
+                // The stored recipients are merged in on the first activation only, and not once a
+                // test mail has been tried. The Contains check below only adds stored addresses
+                // that are missing from the list.
                 if (!m_bTestEmail)
                 {
                     objRegistry = new RegistrySettings();
@@ -445,6 +447,7 @@ namespace EmailPlugin
                             }
                         }
                     }
+                    m_bTestEmail = true;
                 }
             }
             catch (Exception ex)

@@ -183,7 +183,7 @@ namespace EmailPlugin
             resources.ApplyResources(this.chkUseInternalSMTPServer, "chkUseInternalSMTPServer");
             this.chkUseInternalSMTPServer.Name = "chkUseInternalSMTPServer";
             this.chkUseInternalSMTPServer.UseVisualStyleBackColor = true;
-            this.chkUseInternalSMTPServer.Click += new System.EventHandler(this.chkUseInternalSMTPServer_CheckedChanged);
+            this.chkUseInternalSMTPServer.CheckedChanged += new System.EventHandler(this.chkUseInternalSMTPServer_CheckedChanged);
 
             // 
             // buttonTestEmail
@@ -472,8 +472,7 @@ namespace EmailPlugin
         {
             try
             {
-                // Starts false, so each activation reloads recipients from the registry until a
-                // test mail is sent.
+                // Starts false, so the first activation merges the stored recipients into the list.
                 m_bTestEmail = false;
 
 
@@ -899,8 +898,9 @@ namespace EmailPlugin
             try
             {
 
-                // After a test mail, m_bTestEmail stays true because nothing here sets it back to
-                // false. From then on, reactivation no longer reloads the recipient list.
+                // The stored recipients are merged in on the first activation only, and not after
+                // a test mail: m_bTestEmail then stays true, so later activations (when a message
+                // box or dialog closes) leave the list as the user left it.
                 if (m_bTestEmail == false)
                 {
 
@@ -922,6 +922,7 @@ namespace EmailPlugin
                             }
                         }
                     }
+                    m_bTestEmail = true;
                 }
             }
             catch (Exception ex)
@@ -1308,9 +1309,8 @@ namespace EmailPlugin
         }
 
         /// <summary>
-        /// Wired to Click, not CheckedChanged, so it runs only on user clicks. When the Load
-        /// handler sets Checked from code, it neither writes the registry nor enables or disables
-        /// the boxes.
+        /// Wired to CheckedChanged, so it also runs when the Load handler turns the box on from the
+        /// stored setting, and the boxes then match it.
         /// </summary>
         private void chkUseInternalSMTPServer_CheckedChanged(object sender, EventArgs e)
         {
@@ -1335,7 +1335,7 @@ namespace EmailPlugin
             this.label_Port.Enabled = !this.chkUseInternalSMTPServer.Checked;
             this.label_UserName.Enabled = !this.chkUseInternalSMTPServer.Checked;
             this.label_Password.Enabled = !this.chkUseInternalSMTPServer.Checked;
-            this.label1.Enabled = !this.chkUseInternalSMTPServer.Checked;
+            this.label11.Enabled = !this.chkUseInternalSMTPServer.Checked;
             this.checkBox_SSL.Enabled = !this.chkUseInternalSMTPServer.Checked;
             this.lblSMTPNote.Enabled = !this.chkUseInternalSMTPServer.Checked;
             this.btnImport.Enabled = !this.chkUseInternalSMTPServer.Checked;
