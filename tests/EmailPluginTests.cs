@@ -80,7 +80,7 @@ namespace ELUSBRT.Tests
         public void SettingsDialogShowsTheStoredSettingsAndSaveStoresThem()
         {
             Store("Wizard", "1");
-            Store("EmailId", "first@example.test");
+            Store("EmailId", "first@example.test,old@example.test");
             Store("ServerPort", new[] { "smtp.example.test", "25", "1" });
             Store("TimeInterval", "30");
             Store("Message", "Freezer 2");
@@ -89,18 +89,24 @@ namespace ELUSBRT.Tests
 
             ConfigureAlarm("EmailConfigurator", (Action<Form>)(form =>
             {
-                Assert.Equal(new object[] { "first@example.test" }, Dialogs.Find<ListBox>(form, "listBox_MailId").Items.Cast<object>().ToArray());
+                Assert.Equal(new object[] { "first@example.test", "old@example.test" }, Dialogs.Find<ListBox>(form, "listBox_MailId").Items.Cast<object>().ToArray());
                 Assert.Equal("smtp.example.test", Text(form, "textBox_Server"));
                 Assert.True(Dialogs.Find<CheckBox>(form, "checkBox_SSL").Checked);
                 Assert.Equal(30, Dialogs.Find<NumericUpDown>(form, "numericUpDown_TimeInterval").Value);
                 Assert.Equal("Freezer 2", Text(form, "textBox_MsgBody"));
 
+                // Shown, the dialog is activated (under Xvfb no window manager does it: the test does).
+                typeof(Form).GetMethod("OnActivated", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { EventArgs.Empty });
+                Dialogs.Find<ListBox>(form, "listBox_MailId").SelectedItem = "old@example.test";
+                Dialogs.Click(form, "DeleteButton");
                 Type(form, "textBox_emailId", "not-an-address");
                 Dialogs.Answer(() => Dialogs.Click(form, "AddButton"), "CustomMessageBox", (Action<Form>)(box =>
                 {
                     Assert.Equal("Please enter “Send mail to” address in the correct format.", Dialogs.Message(box));
                     box.Close();
                 }));
+                // Active again once the message box has closed, the deleted recipient stays deleted.
+                typeof(Form).GetMethod("OnActivated", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { EventArgs.Empty });
                 Type(form, "textBox_emailId", "second@example.test");
                 Dialogs.Click(form, "AddButton");
                 Assert.Equal(2, Dialogs.Find<ListBox>(form, "listBox_MailId").Items.Count);
@@ -178,7 +184,7 @@ namespace ELUSBRT.Tests
         }
 
         [Fact]
-        public void ImportSmtpSettingsFillsTheServerFromOutlookExpress()
+        public void ImportSmtpSettingsFillsTheServerFromOutlookExpressAndOutlook()
         {
             Store("Wizard", "1");
             RegistryKey identities = Registry.CurrentUser.CreateSubKey("Identities");
@@ -192,13 +198,21 @@ namespace ELUSBRT.Tests
             account.SetValue("SMTP Email Address", "me@example.test");
             account.SetValue("SMTP Port", 587, RegistryValueKind.DWord);
             account.SetValue("SMTP Secure Connection", 1, RegistryValueKind.DWord);
+            // A Microsoft Outlook profile whose account has SSL off.
+            RegistryKey profiles = Registry.CurrentUser.CreateSubKey("Software\\Microsoft\\Windows NT\\CurrentVersion\\Windows Messaging Subsystem\\Profiles");
+            profiles.SetValue("DefaultProfile", "outlook");
+            RegistryKey profile = profiles.CreateSubKey("outlook\\9375CFF0413111d3B88A00104B2A6676");
+            profile.SetValue("{ED475418-B0D6-11D2-8C3B-00104B2A6676}", new byte[] { 1, 0, 0, 0 });
+            RegistryKey outlookAccount = profile.CreateSubKey("00000001");
+            outlookAccount.SetValue("SMTP Server", System.Text.Encoding.Unicode.GetBytes("mail.example.test\0"));
+            outlookAccount.SetValue("Email", System.Text.Encoding.Unicode.GetBytes("me@example.test\0"));
+            outlookAccount.SetValue("SMTP Port", 25, RegistryValueKind.DWord);
+            outlookAccount.SetValue("SMTP Use SSL", 0, RegistryValueKind.DWord);
 
             ConfigureAlarm(
                 "EmailConfigurator", (Action<Form>)(form =>
                 {
                     Dialogs.Answer(() => Dialogs.Click(form, "btnImport"),
-                        // No Microsoft Outlook profile is set up here.
-                        "CustomMessageBox", (Action<Form>)(box => box.Close()),
                         "ImportSMTPSettings", (Action<Form>)(import =>
                         {
                             Dialogs.Find<ComboBox>(import, "comboBoxEmailClient").SelectedItem = "Outlook Express";
@@ -210,6 +224,18 @@ namespace ELUSBRT.Tests
                     Assert.Equal("me@example.test", Text(form, "textBoxFrom"));
                     Assert.Equal("587", Text(form, "textBox_Port"));
                     Assert.True(Dialogs.Find<CheckBox>(form, "checkBox_SSL").Checked);
+
+                    Dialogs.Answer(() => Dialogs.Click(form, "btnImport"),
+                        "ImportSMTPSettings", (Action<Form>)(import =>
+                        {
+                            Dialogs.Find<ComboBox>(import, "comboBoxEmailClient").SelectedItem = "Microsoft Outlook";
+                            Assert.Equal("outlook", Dialogs.Find<ComboBox>(import, "comboBoxProfileIdentity").SelectedItem);
+                            Assert.Equal("mail.example.test", Dialogs.Find<ComboBox>(import, "comboBoxServerName").SelectedItem);
+                            Dialogs.Click(import, "btnImport");
+                        }));
+                    Assert.Equal("mail.example.test", Text(form, "textBox_Server"));
+                    Assert.Equal("25", Text(form, "textBox_Port"));
+                    Assert.False(Dialogs.Find<CheckBox>(form, "checkBox_SSL").Checked);
                     Dialogs.Click(form, "CancelButton");
                 }));
         }

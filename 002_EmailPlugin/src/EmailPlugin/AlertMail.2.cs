@@ -107,9 +107,9 @@ namespace EmailPlugin
                                 mailman.SmtpHost = smtpserver;
 
                                 email.FromAddress = from;
-                                // The whole EmailId string goes in as a single recipient here. On
-                                // the direct path it is split on commas instead.
-                                email.AddTo("", toaddress);
+                                // All recipients in the comma-separated list go on one message. On
+                                // the direct path each is sent to on its own.
+                                email.AddMultipleTo(toaddress);
                                 email.Subject = subject;
                                 email.Body = strMessageBody;
 

@@ -217,11 +217,18 @@ namespace EmailPlugin
                                         smtpClient.Host = strServerName.ToString();
                                         smtpClient.DeliveryMethod = SmtpDeliveryMethod.Network;
                                         // An exception here stops the remaining recipients and
-                                        // makes the method return false.
-                                        smtpClient.Send(message);
-                                        if (fileAttachment != null)
+                                        // makes the method return false. The attachment's file is
+                                        // released either way.
+                                        try
                                         {
-                                            message.Attachments.Dispose();
+                                            smtpClient.Send(message);
+                                        }
+                                        finally
+                                        {
+                                            if (fileAttachment != null)
+                                            {
+                                                message.Attachments.Dispose();
+                                            }
                                         }
                                     }
                                     else

@@ -162,6 +162,7 @@ namespace EmailPlugin
                   // The stored default profile is used unless this call came from the profile
                   // list.
                   strValue = (string)registryKey6.GetValue("DefaultProfile");
+                  registryKey6.Close();
 
                   //FOR CHANGE IN PROFILE DROPDOWN
                   if (iIndexChanged == 2)
@@ -172,6 +173,7 @@ namespace EmailPlugin
                   // Only the first byte of this binary value is used. It names the default
                   // account's subkey below.
                   string strDefaultAccount = ((byte[])registryKey6.GetValue(@"{ED475418-B0D6-11D2-8C3B-00104B2A6676}"))[0].ToString();
+                  registryKey6.Close();
                   int i = int.Parse(strDefaultAccount);
                   // The byte is formatted as lowercase hex and left-padded to eight digits to form
                   // the subkey name, so 10 becomes "0000000a" and 255 becomes "000000ff". A byte
@@ -188,6 +190,7 @@ namespace EmailPlugin
                   // ConvertBinaryToString decodes.
                   registryKey6 = registryKey5.OpenSubKey("Software\\Microsoft\\Windows NT\\CurrentVersion\\Windows Messaging Subsystem\\Profiles" + "\\" + strValue.ToString() + "\\" + "9375CFF0413111d3B88A00104B2A6676" + "\\" + strhex);
                   object strDefSMTPServerName = registryKey6.GetValue("SMTP Server");
+                  registryKey6.Close();
                   if (strDefSMTPServerName != null)
                   {
                         strValue = ConvertBinaryToString(strDefSMTPServerName);
@@ -218,6 +221,7 @@ namespace EmailPlugin
                         {
                               registryKey2 = registryKey.OpenSubKey("Identities" + "\\" + subKeyName1);
                               string strIdentityName = (string)registryKey2.GetValue("Username");
+                              registryKey2.Close();
                               if (strIdentityName == comboBoxProfileIdentity.SelectedItem.ToString())
                               {
                                     strUserIdentity = subKeyName1;
@@ -234,8 +238,10 @@ namespace EmailPlugin
                               strUserIdentity = (string)registryKey1.GetValue("Last User ID");
                   }
 
+                  registryKey1.Close();
                   registryKey1 = registryKey.OpenSubKey("Identities" + "\\" + strUserIdentity);
                   m_ALDefaultSelection.Add((string)registryKey1.GetValue("Username"));
+                  registryKey1.Close();
                   string str1 = "Identities" + "\\" + strUserIdentity + @"\Software\Microsoft\Internet Account Manager";
                   registryKey1 = registryKey.OpenSubKey(str1);
                   // When the identity has no account manager key of its own, the per-user key
@@ -249,9 +255,11 @@ namespace EmailPlugin
                   // Only the default mail account is read here, so its server is the one
                   // preselected in the list.
                   strValue = (string)registryKey1.GetValue("Default Mail Account");
+                  registryKey1.Close();
                   str1 = str1 + "\\" + @"Accounts\" + strValue;
                   registryKey1 = registryKey.OpenSubKey(str1);
                   strValue = (string)registryKey1.GetValue("SMTP Server");
+                  registryKey1.Close();
                   if (strValue != null)
                         m_ALDefaultSelection.Add(strValue);
                   else
@@ -314,17 +322,20 @@ namespace EmailPlugin
                         // registryKey1 inside the loop does not change what is iterated.
                         foreach (string subKeyName1 in registryKey1.GetSubKeyNames())
                         {
-                              if (count != 0)
-                                    strIdentiyName = strIdentiyName + ",";
                               str57 = "Identities" + "\\" + subKeyName1;
                               registryKey1 = registryKey.OpenSubKey(str57);
                               object value = registryKey1.GetValue("Username");
-                              // Each identity adds its name and then its subkey, giving
+                              registryKey1.Close();
+                              // Each identity with a name adds its name and then its subkey, giving
                               // "name,subkey,name,subkey" after the split. Callers rely on names
                               // at even positions and subkeys at odd positions.
                               if (value != null)
+                              {
+                                    if (count != 0)
+                                          strIdentiyName = strIdentiyName + ",";
                                     strIdentiyName = strIdentiyName + value.ToString() + "," + subKeyName1;
-                              count++;
+                                    count++;
+                              }
                         }
                         // With no identity subkeys the string is empty, and Split returns one
                         // empty element rather than an empty array.
@@ -400,7 +411,7 @@ namespace EmailPlugin
                               strArrResults[(4 * i) + 0] = SMTPServerName.ToString();
 
                               object EmailAddress = localRegistry.GetRegistryValue(regKeyPath, "SMTP Email Address");
-                              strArrResults[(4 * i) + 1] = EmailAddress.ToString();
+                              strArrResults[(4 * i) + 1] = System.Convert.ToString(EmailAddress);
 
                               object	portNumber = localRegistry.GetRegistryValue(regKeyPath, "SMTP Port");
                               // A missing port defaults to "25", and a missing secure flag
@@ -425,8 +436,8 @@ namespace EmailPlugin
 
                   catch (Exception)
                   {
-                        // Any exception while reading, such as a missing sender address, makes the
-                        // whole call return an empty array.
+                        // Any exception while reading makes the whole call return an empty array. A
+                        // missing sender address is left empty.
                         string[] strArrResults = new string[0];
                         return strArrResults;
                   }
@@ -476,7 +487,7 @@ namespace EmailPlugin
                               object EmailAddress = localRegistry.GetRegistryValue(regKeyPath, "Email");
                               // Both the server and the sender address are stored as binary text.
                               strArryResults[(4 * i) + 0] = ConvertBinaryToString(SMTPServerName);
-                              strArryResults[(4 * i) + 1] = ConvertBinaryToString(EmailAddress);
+                              strArryResults[(4 * i) + 1] = EmailAddress == null ? "" : ConvertBinaryToString(EmailAddress);
 
                               object portNumber = localRegistry.GetRegistryValue(regKeyPath, "SMTP Port");
                               if (portNumber == null)
@@ -484,12 +495,12 @@ namespace EmailPlugin
                               else
                                     strArryResults[(4 * i) + 2] = portNumber.ToString();
 
-                              // The flag is "1" whenever the value exists, whatever it contains.
+                              // A missing flag counts as "0"; otherwise the stored number is the flag.
                               object secure = localRegistry.GetRegistryValue(regKeyPath, "SMTP Use SSL");
                               if (secure == null)
                                     strArryResults[(4 * i) + 3] = System.Convert.ToString(0);
                               else
-                                    strArryResults[(4 * i) + 3] = System.Convert.ToString(1);
+                                    strArryResults[(4 * i) + 3] = System.Convert.ToString(secure);
 
                         }
                         return strArryResults;
