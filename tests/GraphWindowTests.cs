@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -84,6 +85,23 @@ namespace ELUSBRT.Tests
                 Assert.True(window.rollingGraphControl1.Visible && window.barGraphControl1.Visible);
                 Assert.False(window.sessionGraphControl.Visible);
                 WaitUntil(() => Dialogs.Find<Label>(window.barGraphControl1, "lbltemprature").Text == "23.5°C", "the reading on the bar graph");
+                // A repaint of the bar (as when a window has covered it) draws it again; the
+                // monitoring thread draws no more meanwhile.
+                window.SetDelayForGraph(1000);
+                Control humidityBar = Dialogs.Find<Panel>(window.barGraphControl1, "HumidityPanel");
+                humidityBar.Refresh();
+                using (Bitmap screen = new Bitmap(humidityBar.Width, humidityBar.Height))
+                {
+                    using (Graphics g = Graphics.FromImage(screen))
+                        g.CopyFromScreen(humidityBar.PointToScreen(Point.Empty), Point.Empty, humidityBar.Size);
+                    Assert.Equal(Color.DeepSkyBlue.ToArgb(), screen.GetPixel(25, 100).ToArgb());
+                }
+                window.SetDelayForGraph(1);
+                // The rolling graph's scale stays -10..60 °C (14..140 °F): no dew point read is below it.
+                Assert.Equal(-10, window.rollingGraphControl1.YTempLimMin);
+                window.IsCelcius = false;
+                WaitUntil(() => Dialogs.Find<Label>(window.barGraphControl1, "lbltemprature").Text == "74.3°F", "the reading in °F");
+                Assert.Equal(14, Field<float>(window.rollingGraphControl1, "m_fFahrenheitMin"));
                 window.NoBackup = true;
                 Click(tray, "exitItem");
             });

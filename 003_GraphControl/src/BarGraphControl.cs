@@ -79,8 +79,8 @@ namespace GraphControl
         /*****************************************************************************
          * Temprature limit for range coloring
          * **************************************************************************/
-        private static float m_fMaxTemprature;
-        private static float m_fMinTemprature;
+        private float m_fMaxTemprature;
+        private float m_fMinTemprature;
         private System.Windows.Forms.Panel ParentPanel;
         private System.Windows.Forms.Label lbltemprature;
         private System.Windows.Forms.Label lblHumidity;
@@ -201,12 +201,12 @@ namespace GraphControl
                             //setting tutorial text of temperature graph
                             tempFahrenheit = Convert.ToSingle(Math.Round((Double)tempFahrenheit, 1));
                             DrawTempGraph(m_fCurrentTemp);
-                            lbltemprature.Text = tempFahrenheit.ToString() + "°" + tempmode;
+                            SetTextTemperature(tempFahrenheit.ToString() + "°" + tempmode);
 
                         }
                         else
                         {
-                            lbltemprature.Text = 0.ToString() + "°F";
+                            SetTextTemperature(0.ToString() + "°F");
                         }
                     }
                     else
@@ -220,7 +220,7 @@ namespace GraphControl
                         }
                         else
                         {
-                            lbltemprature.Text = 0.ToString() + "°C";
+                            SetTextTemperature(0.ToString() + "°C");
                         }
                     }
                     // Humidity is not clamped. A value outside 0 to 100 draws no bar and shows 0
@@ -232,7 +232,7 @@ namespace GraphControl
                     }
                     else
                     {
-                        lblHumidity.Text = 0.ToString() + " %RH";
+                        SetTextHumidity(0.ToString() + " %RH");
                     }
                     // The delay window restarts only after an update is drawn. Calls that are held
                     // back do not reset it.
@@ -323,7 +323,8 @@ namespace GraphControl
             try
             {
                 // Bars drawn through CreateGraphics are wiped whenever Windows repaints. The bars
-                // are rebuilt here from the stored bar values.
+                // are rebuilt here from the stored bar values, each time a bar panel has painted
+                // its own black background.
                 PaintWrapper();
             }
             catch (Exception)
@@ -389,6 +390,8 @@ namespace GraphControl
                 }
 
                 gfx.Dispose();
+                pen.Dispose();
+                pen1.Dispose();
             }
             catch (Exception)
             {
@@ -422,6 +425,7 @@ namespace GraphControl
                     }
                 }
                 gfx.Dispose();
+                pen.Dispose();
             }
             catch (Exception)
             {
@@ -478,7 +482,8 @@ namespace GraphControl
                 this.ParentPanel.Name = "ParentPanel";
                 this.ParentPanel.Size = new System.Drawing.Size(480, 200);
                 this.ParentPanel.TabIndex = 0;
-                this.ParentPanel.Paint += new System.Windows.Forms.PaintEventHandler(this.ParentPanel_Paint);
+                this.TempraturePanel.Paint += new System.Windows.Forms.PaintEventHandler(this.ParentPanel_Paint);
+                this.HumidityPanel.Paint += new System.Windows.Forms.PaintEventHandler(this.ParentPanel_Paint);
                 // 
                 // lblHumidity
                 // 
