@@ -570,12 +570,15 @@ namespace GraphControl
 
 				if(m_bCentigrade)
 				{
-					// Sort the values in the daypoint array to get a minimum of the daypoint values.
-					m_CentigradeDewPtList.Sort();
+					// Sort a copy of the daypoint values, so the list keeps its time order, to get their
+					// minimum. Entries still at the fill value sort first and are passed over.
+					ArrayList sortedDewPts = new ArrayList(m_CentigradeDewPtList);
+					sortedDewPts.Sort();
+					int iFirstReading = sortedDewPts.LastIndexOf(m_fOutOfRangeCelsiusVal) + 1;
 
-					if(m_CentigradeDewPtList.Count != 0)
+					if(iFirstReading < sortedDewPts.Count)
 					{
-						float fMinDayPoint = (float)Convert.ToDouble(m_CentigradeDewPtList[0].ToString());
+						float fMinDayPoint = (float)Convert.ToDouble(sortedDewPts[iFirstReading].ToString());
 					
 						// If the minimum of the daypoint obtained is maller than the dayTemplMin, change this. 
 						if(fMinDayPoint < m_iCelsius_Min)
@@ -604,12 +607,14 @@ namespace GraphControl
 				}
 				else
 				{
-					if(m_FahrenheitDewPtList.Count != 0)
-					{
-						// Sort the values in the daypoint array to get a minimum of the daypoint values.
-						m_FahrenheitDewPtList.Sort();
+					// Sort a copy of the daypoint values, as above, passing over the fill values.
+					ArrayList sortedDewPts = new ArrayList(m_FahrenheitDewPtList);
+					sortedDewPts.Sort();
+					int iFirstReading = sortedDewPts.LastIndexOf(m_fOutOfRangeFahrenVal) + 1;
 
-						float fMinDayPoint = (float)Convert.ToDouble(m_FahrenheitDewPtList[0].ToString());
+					if(iFirstReading < sortedDewPts.Count)
+					{
+						float fMinDayPoint = (float)Convert.ToDouble(sortedDewPts[iFirstReading].ToString());
 
 						// If the minimum of the daypoint obtained is maller than the dayTemplMin, change this. 
 						if(fMinDayPoint < m_iFahrenheit_Min)
@@ -717,6 +722,9 @@ namespace GraphControl
 					{
 						components.Dispose();
 					}
+					m_TempPen.Dispose();
+					m_HumidityPen.Dispose();
+					m_DewPointPen.Dispose();
 				}
 
 				base.Dispose( disposing );
