@@ -76,8 +76,9 @@ namespace EmailPlugin
         }
 
         /// <summary>
-        /// Becomes true after the first activation or once a test mail has been tried. After that, Activated stops reloading
-        /// recipients from the registry, so later activations leave the list as the user left it.
+        /// Becomes true after the first activation, or once a test mail has been tried. After that,
+        /// Activated stops reloading recipients from the registry, so later activations leave the
+        /// list as the user left it.
         /// </summary>
         bool m_bTestEmail;
 

@@ -898,9 +898,9 @@ namespace EmailPlugin
             try
             {
 
-                // The stored recipients are merged in on the first activation only, and not after
-                // a test mail: m_bTestEmail then stays true, so later activations (when a message
-                // box or dialog closes) leave the list as the user left it.
+                // The stored recipients are merged in on the first activation only (and not at all
+                // after a test mail), so later activations, when a message box or dialog closes,
+                // leave the list as the user left it.
                 if (m_bTestEmail == false)
                 {
 
