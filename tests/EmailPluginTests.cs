@@ -212,27 +212,23 @@ namespace ELUSBRT.Tests
             ConfigureAlarm(
                 "EmailConfigurator", (Action<Form>)(form =>
                 {
-                    Dialogs.Answer(() => Dialogs.Click(form, "btnImport"),
-                        "ImportSMTPSettings", (Action<Form>)(import =>
-                        {
-                            Dialogs.Find<ComboBox>(import, "comboBoxEmailClient").SelectedItem = "Outlook Express";
-                            Assert.Equal("Main Identity", Dialogs.Find<ComboBox>(import, "comboBoxProfileIdentity").SelectedItem);
-                            Assert.Equal("smtp.example.test", Dialogs.Find<ComboBox>(import, "comboBoxServerName").SelectedItem);
-                            Dialogs.Click(import, "btnImport");
-                        }));
+                    // Import from the client: its default profile or identity and server are chosen.
+                    Action<string, string, string> importFrom = (client, identity, server) =>
+                        Dialogs.Answer(() => Dialogs.Click(form, "btnImport"),
+                            "ImportSMTPSettings", (Action<Form>)(import =>
+                            {
+                                Dialogs.Find<ComboBox>(import, "comboBoxEmailClient").SelectedItem = client;
+                                Assert.Equal(identity, Dialogs.Find<ComboBox>(import, "comboBoxProfileIdentity").SelectedItem);
+                                Assert.Equal(server, Dialogs.Find<ComboBox>(import, "comboBoxServerName").SelectedItem);
+                                Dialogs.Click(import, "btnImport");
+                            }));
+                    importFrom("Outlook Express", "Main Identity", "smtp.example.test");
                     Assert.Equal("smtp.example.test", Text(form, "textBox_Server"));
                     Assert.Equal("me@example.test", Text(form, "textBoxFrom"));
                     Assert.Equal("587", Text(form, "textBox_Port"));
                     Assert.True(Dialogs.Find<CheckBox>(form, "checkBox_SSL").Checked);
 
-                    Dialogs.Answer(() => Dialogs.Click(form, "btnImport"),
-                        "ImportSMTPSettings", (Action<Form>)(import =>
-                        {
-                            Dialogs.Find<ComboBox>(import, "comboBoxEmailClient").SelectedItem = "Microsoft Outlook";
-                            Assert.Equal("outlook", Dialogs.Find<ComboBox>(import, "comboBoxProfileIdentity").SelectedItem);
-                            Assert.Equal("mail.example.test", Dialogs.Find<ComboBox>(import, "comboBoxServerName").SelectedItem);
-                            Dialogs.Click(import, "btnImport");
-                        }));
+                    importFrom("Microsoft Outlook", "outlook", "mail.example.test");
                     Assert.Equal("mail.example.test", Text(form, "textBox_Server"));
                     Assert.Equal("25", Text(form, "textBox_Port"));
                     Assert.False(Dialogs.Find<CheckBox>(form, "checkBox_SSL").Checked);
